@@ -114,7 +114,7 @@ namespace Hotkeys
 			fileAssociation.Extension = "KeyboardTool";
 			fileAssociation.ContentType = "application/keyboardtool";
 			fileAssociation.FullName = "Hotkeys Keyboard Tool";
-			fileAssociation.ProperName = "Hotkeys.Tool File";
+			fileAssociation.ProperName = Globals.ToolFileTypename;
 			fileAssociation.IconPath = Path.Combine(iconsDirectory, "tool.ico");
 			fileAssociation.AddCommand("Open", OpenCommand);
 			fileAssociation.AddCommand("Install", InstallCommand);
