@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Hotkeys.Updater;
 
 namespace Examples
 {
@@ -12,6 +15,14 @@ namespace Examples
 		{
 			switch (arguments.Length > 0 ? arguments[0] : "")
 			{
+				case "Shell":
+					typeof(ShellTool.Shell).GetMethod(arguments[1], BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+					break;
+				case "UpdateOptions":
+					// ShowDialog only shows the window; run until it is closed.
+					UpdateOptionsForm.ShowDialog();
+					Application.Run(Application.OpenForms[0]);
+					break;
 				default:
 					Console.WriteLine("Examples <part> [arguments]");
 					break;
