@@ -17,6 +17,11 @@ namespace Tests
 using System;
 using HotKeysLib;
 
+public class ToolError : Exception
+{
+	public ToolError(string message) : base(message) {}
+}
+
 public class SampleTool : ITool
 {
 	public void ShowActionConfigDialog(string actionId, string caller) {}
@@ -25,6 +30,8 @@ public class SampleTool : ITool
 	{
 		if(actionId == ""Fail"")
 			throw new InvalidOperationException(""tool failed"");
+		if(actionId == ""Own"")
+			throw new ToolError(""own type"");
 		Console.WriteLine(""VERSION {0} {1}"", actionId, caller);
 	}
 	public void CloseAction(string actionId) {}
@@ -92,6 +99,10 @@ public class SampleTool : ITool
 				Exception thrown = Assert.ThrowsAny<Exception>(() => invoke(host, "Fail", output));
 				Assert.IsType<InvalidOperationException>(thrown.InnerException);
 				Assert.Equal("tool failed", thrown.InnerException.Message);
+				Assert.Contains("SampleTool.InvokeAction", thrown.InnerException.StackTrace);
+				// The tool's own exception type is unknown here; it arrives with its text.
+				thrown = Assert.ThrowsAny<Exception>(() => invoke(host, "Own", output));
+				Assert.StartsWith("ToolError: own type", thrown.InnerException.ToString());
 				Assert.Contains("SampleTool.InvokeAction", thrown.InnerException.StackTrace);
 
 				host.Stop();

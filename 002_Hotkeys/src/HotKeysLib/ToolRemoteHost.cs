@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting.Lifetime;
+using System.Runtime.Serialization;
 
 namespace HotKeysLib
 {
@@ -113,7 +114,25 @@ namespace HotKeysLib
 			/// </summary>
 			public void Call(string method, params string[] arguments)
 			{
-				typeof(ITool).GetMethod(method).Invoke(tool, arguments);
+				try
+				{
+					typeof(ITool).GetMethod(method).Invoke(tool, arguments);
+				}
+				catch(TargetInvocationException e)
+				{
+					// The caller's domain cannot load the types of the assemblies loaded here from
+					// their bytes (Mono even fails to unload the domain after trying), so such an
+					// exception crosses as an Exception with the same class name, message and stack
+					// trace.
+					if(e.InnerException.GetType().Assembly.Location != "")
+						throw;
+					SerializationInfo info = new SerializationInfo(typeof(Exception), new FormatterConverter());
+					StreamingContext context = new StreamingContext(StreamingContextStates.CrossAppDomain);
+					e.InnerException.GetObjectData(info, context);
+					ConstructorInfo constructor = typeof(Exception).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic,
+						null, new Type[] { typeof(SerializationInfo), typeof(StreamingContext) }, null);
+					throw new TargetInvocationException((Exception)constructor.Invoke(new object[] { info, context }));
+				}
 			}
 
 			/// <summary>
