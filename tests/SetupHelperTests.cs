@@ -54,9 +54,15 @@ namespace Tests
 			string program = Path.Combine(Programs.NewFolder(), "HotKeys");
 			File.Copy("/bin/sleep", program);
 			Programs.Run("chmod", "+x \"" + program + "\"");
+			// Short-lived processes exit while SetupHelper goes through the list.
+			Process[] churn = new Process[4];
+			for (int i = 0; i < churn.Length; i++)
+				churn[i] = Process.Start("sh", "-c \"while true; do /bin/true; done\"");
 			using (Process hotkeys = Process.Start(program, "60"))
 			{
 				Programs.Run("SetupHelper.exe", "KillHotkeys");
+				foreach (Process process in churn)
+					process.Kill();
 
 				Assert.True(hotkeys.WaitForExit(5000));
 			}

@@ -43,12 +43,11 @@ namespace SetupHelper
 				{
 					Process[] processes = Process.GetProcesses();
 			
-					// A failed Kill is ignored, for example when the process has already exited or
-					// access is denied, so the remaining instances are still stopped.
+					// A failed name read or Kill is ignored, for example when the process has
+					// already exited or access is denied, so the remaining instances are still stopped.
 					foreach(Process process in processes)
-						if (process.ProcessName == "HotKeys")
-							try { process.Kill(); }
-							catch { }
+						try { if (process.ProcessName == "HotKeys") process.Kill(); }
+						catch { }
 				}
 		}
 		#endregion
