@@ -787,7 +787,7 @@ namespace Screenshots
 			}
 
 			int index = 0;
-			foreach(string editor in SaveSettings.GetSaveSettings().SelectedEditors)
+			foreach(string editor in SaveSettings.GetSaveSettings().SelectedEditors ?? new string[0])
 			{
 				MenuItem editorItem = new MenuItem(editor, new System.EventHandler(this.openEditorMenuItem_Click));
 				// Inserted at the front, in stored order, so the newest editor is on top and the

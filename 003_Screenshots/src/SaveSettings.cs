@@ -13,11 +13,11 @@ namespace Screenshots
 	public class SaveSettings
 	{
 		private static SaveSettings currentSettings = null;
-		private string path;
-		private string filename;
-		private string filetype;
+		private string path = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+		private string filename = "Screenshot";
+		private string filetype = ".png";
 		private bool constrain;
-		private string constrainType;
+		private string constrainType = "Width";
 		private int constrainSize;
 		private Point formLocation;
 		private Size formSize;
