@@ -23,6 +23,17 @@ namespace Examples
 					UpdateOptionsForm.ShowDialog();
 					Application.Run(Application.OpenForms[0]);
 					break;
+				case "Screenshots":
+					// With an image file: the save dialog for that image; else the selection frame.
+					if (arguments.Length > 1)
+					{
+						Screenshots.SaveForm saveForm = new Screenshots.SaveForm();
+						saveForm.Image = System.Drawing.Image.FromFile(arguments[1]);
+						saveForm.ShowDialog();
+					}
+					else
+						System.Windows.Forms.Application.Run(new Screenshots.SelectionForm());
+					break;
 				default:
 					Console.WriteLine("Examples <part> [arguments]");
 					break;
