@@ -596,7 +596,8 @@ namespace Hotkeys.Tools.Builder
 		private void pasteMenuItem_Click(object sender, System.EventArgs e)
 		{
             IDataObject ido = System.Windows.Forms.Clipboard.GetDataObject();
-			if(ido.GetDataPresent(DataFormats.Text))
+			// Mono gives null for an empty clipboard.
+			if(ido != null && ido.GetDataPresent(DataFormats.Text))
 			{
 				String filePath = (String)ido.GetData(DataFormats.Text);
 				// BeforeDelete is raised for the selected path before pasting, so listeners get

@@ -222,7 +222,8 @@ namespace Hotkeys.Tools.Builder
             if (verb == EditorVerb.Paste)
             {
                 IDataObject clipObject = Clipboard.GetDataObject(); 
-                return clipObject.GetDataPresent(DataFormats.Text);
+                // Mono gives null for an empty clipboard.
+                return clipObject != null && clipObject.GetDataPresent(DataFormats.Text);
             }
             if (verb == EditorVerb.Redo)
                 return syntaxHighlightingTextBox.CanRedo;

@@ -275,7 +275,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			this.splitter1 = new System.Windows.Forms.Splitter();
 			this.filesTabControl = new System.Windows.Forms.TabControl();
 			this.filesTabPage = new System.Windows.Forms.TabPage();
-			this.folderView = new Hotkeys.Tools.Builder.UI.Forms.FolderView();
+			this.folderView = new Hotkeys.Tools.Builder.FolderView();
 			this.splitter2 = new System.Windows.Forms.Splitter();
 			this.tabControl = new System.Windows.Forms.TabControl();
 			this.tasksTabPage = new System.Windows.Forms.TabPage();
@@ -285,7 +285,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			this.filenameColumnHeader = new System.Windows.Forms.ColumnHeader();
 			this.lineColumnHeader = new System.Windows.Forms.ColumnHeader();
 			this.outputTabPage = new System.Windows.Forms.TabPage();
-			this.consoleView = new Hotkeys.Tools.Builder.UI.Forms.ConsoleView();
+			this.consoleView = new Hotkeys.Tools.Builder.ConsoleView();
 			this.stackTraceTabPage = new System.Windows.Forms.TabPage();
 			this.stackTraceListView = new System.Windows.Forms.ListView();
 			this.stackTraceImageColumnHeader = new System.Windows.Forms.ColumnHeader();
@@ -884,8 +884,8 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			this.folderView.SelectedPath = "";
 			this.folderView.Size = new System.Drawing.Size(250, 191);
 			this.folderView.TabIndex = 0;
-			this.folderView.BeforeDelete += new Hotkeys.Tools.Builder.UI.Forms.BeforeDeleteEventHandler(this.folderView_BeforeDelete);
-			this.folderView.SelectedPathChanged += new Hotkeys.Tools.Builder.UI.Forms.SelectedPathChangedEventHandler(this.folderViewSelectedPathChanged);
+			this.folderView.BeforeDelete += new Hotkeys.Tools.Builder.BeforeDeleteEventHandler(this.folderView_BeforeDelete);
+			this.folderView.SelectedPathChanged += new Hotkeys.Tools.Builder.SelectedPathChangedEventHandler(this.folderViewSelectedPathChanged);
 			// 
 			// splitter2
 			// 
@@ -1802,7 +1802,8 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			//Load IDE settings.
 			loadIDESettings();
 			// The shared Add menu is inserted at the top of the folder view's context menu,
-			// followed by a separator.
+			// followed by a separator. It leaves the main menu first (Mono does not move it).
+			this.mainMenu.MenuItems.Remove(folderViewAddMenuItem);
 			this.folderView.ContextMenu.MenuItems.Add(0, folderViewAddMenuItem);
 			this.folderView.ContextMenu.MenuItems.Add(1, new MenuItem("-"));
 		}
