@@ -264,8 +264,8 @@ namespace Hotkeys.Tools.Builder
 		}
 
         /// <summary>
-        /// Gives the selected folder itself, or the folder that contains the selected file. Returns
-        /// "" when nothing is selected.
+        /// Gives the selected folder itself, or the folder that contains the selected file. With
+        /// nothing selected it is the shown folder (Path).
         /// </summary>
         public String CurrentFolder
 		{
@@ -280,7 +280,7 @@ namespace Hotkeys.Tools.Builder
 						return System.IO.Path.GetDirectoryName(path);
 				}
 				else
-					return "";
+					return this.path;
 			}
 		}
 

@@ -166,6 +166,10 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();		
+			// Mono raises ButtonDropDown only for a button that already has a menu;
+			// toolBar_ButtonDropDown replaces it with the tool's actions.
+			foreach(ToolBarButton button in new ToolBarButton[]{configureToolBarButton, initializeToolBarButton, invokeToolBarButton, closeToolBarButton})
+				button.DropDownMenu = new ContextMenu();
 		}
 
 		/// <summary>
@@ -1150,6 +1154,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			loadProjectSettings(path);//Load last project settings
 			Settings.GetSettings().LastToolPath = path;
 			// This compiles and starts a host for the newly selected tool.
+			this.changeSinceLastCompile = true;
 			this.updateRemoteToolHost();
 		}
 
@@ -1197,8 +1202,10 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			// The HotKeysLib assembly is referenced by its full path, so tool code can use its
 			// types.
 			list.Add(typeof(HotKey).Assembly.Location);
-			// Every .dll under the tool folder is added as a reference.
+			// Every .dll under the tool folder is added as a reference, except the compile's own
+			// output.
 			findFilesOfType(this.folderView.Path, list, "*.dll");
+			list.Remove(Path.Combine(this.folderView.Path, "tool.dll"));
 			string[] dlls = new string[list.Count];
 			list.CopyTo(dlls);
 			return dlls;
@@ -1367,14 +1374,17 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				if(changeSinceLastCompile)
 					compilerResults = this.compileTool();
 
-				if(remoteToolHost != null)
-					remoteToolHost.Start();
-				
 				if(remoteToolHost == null)
-				{
 					remoteToolHost = new ToolRemoteHost(this.folderView.Path);
-					remoteToolHost.Start();
+
+				// A tool that does not compile is not started: its errors are listed instead.
+				if(compilerResults != null && compilerResults.Errors.HasErrors)
+				{
+					this.updateTaskList(compilerResults);
+					tabControl.SelectedTab = this.tasksTabPage;
+					return false;
 				}
+				remoteToolHost.Start();
 				// This flag is cleared only when compile and start both succeed. Any exception
 				// jumps past it, so the next call compiles again.
 				changeSinceLastCompile = false;
@@ -1388,7 +1398,8 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				ListViewItem item = new ListViewItem();
 				item.SubItems.Add(e2.Message);
 				item.SubItems.Add(e2.Source);
-				item.SubItems.Add(e2.TargetSite.Name);
+				// An exception that crossed from the tool's domain can have no TargetSite.
+				item.SubItems.Add(e2.TargetSite == null ? "" : e2.TargetSite.Name);
 				item.ImageIndex = 12;
 				tasksListView.Items.Add(item);
 				tabControl.SelectedTab = this.tasksTabPage;

@@ -1,0 +1,11 @@
+using System;
+
+namespace HotkeysTool
+{
+	public class <Name>
+	{
+		public <Name>()
+		{
+		}
+	}
+}
