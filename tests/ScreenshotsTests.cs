@@ -5,22 +5,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using Screenshots;
 using Xunit;
+using static Tests.Members;
 
 namespace Tests
 {
 	public class ScreenshotsTests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-		static object Get(object target, string name)
-		{
-			return target.GetType().GetField(name, Any).GetValue(target);
-		}
-
-		static object Call(object target, string name, params object[] arguments)
-		{
-			return target.GetType().GetMethod(name, Any).Invoke(target, arguments);
-		}
 
 		/// <summary>
 		/// Points SaveSettings at a settings file of its own (none yet) and forgets what it had loaded.
@@ -52,11 +43,11 @@ namespace Tests
 
 			using (SaveForm form = ShowSaveForm(40, 20))
 			{
-				Assert.Equal("Screenshot2", ((TextBox)Get(form, "fileNameTextBox")).Text);
-				((CheckBox)Get(form, "constrainCheckBox")).Checked = true;
-				((TextBox)Get(form, "constrainTextBox")).Text = "10";
+				Assert.Equal("Screenshot2", ((TextBox)field(form, "fileNameTextBox")).Text);
+				((CheckBox)field(form, "constrainCheckBox")).Checked = true;
+				((TextBox)field(form, "constrainTextBox")).Text = "10";
 
-				Call(form, "saveButton_Click", form, EventArgs.Empty);
+				call(form, "saveButton_Click", form, EventArgs.Empty);
 			}
 
 			using (Image saved = Image.FromFile(Path.Combine(folder, "Screenshot2.png")))
@@ -66,10 +57,10 @@ namespace Tests
 			Assert.True(File.Exists(settingsFile));
 			using (SaveForm form = ShowSaveForm(40, 20))
 			{
-				Assert.Equal(folder, ((TextBox)Get(form, "folderTextBox")).Text);
-				Assert.Equal("Screenshot3", ((TextBox)Get(form, "fileNameTextBox")).Text);
-				Assert.True(((CheckBox)Get(form, "constrainCheckBox")).Checked);
-				Assert.Equal("10", ((TextBox)Get(form, "constrainTextBox")).Text);
+				Assert.Equal(folder, ((TextBox)field(form, "folderTextBox")).Text);
+				Assert.Equal("Screenshot3", ((TextBox)field(form, "fileNameTextBox")).Text);
+				Assert.True(((CheckBox)field(form, "constrainCheckBox")).Checked);
+				Assert.Equal("10", ((TextBox)field(form, "constrainTextBox")).Text);
 			}
 		}
 
@@ -81,14 +72,14 @@ namespace Tests
 			using (SaveForm form = ShowSaveForm(40, 20))
 			{
 				Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures),
-					((TextBox)Get(form, "folderTextBox")).Text);
-				Assert.StartsWith("Screenshot", ((TextBox)Get(form, "fileNameTextBox")).Text);
-				Assert.Equal(".png", ((ComboBox)Get(form, "fileTypeComboBox")).Text);
-				Assert.Equal("Width", ((ComboBox)Get(form, "constrainComboBox")).Text);
+					((TextBox)field(form, "folderTextBox")).Text);
+				Assert.StartsWith("Screenshot", ((TextBox)field(form, "fileNameTextBox")).Text);
+				Assert.Equal(".png", ((ComboBox)field(form, "fileTypeComboBox")).Text);
+				Assert.Equal("Width", ((ComboBox)field(form, "constrainComboBox")).Text);
 
 				// No editor chosen yet: the menu holds Paint, the separator and Browse...
-				Call(form, "optionsContextMenu_Popup", form, EventArgs.Empty);
-				Assert.Equal(3, ((MenuItem)Get(form, "saveAndOpenWithMenuItem")).MenuItems.Count);
+				call(form, "optionsContextMenu_Popup", form, EventArgs.Empty);
+				Assert.Equal(3, ((MenuItem)field(form, "saveAndOpenWithMenuItem")).MenuItems.Count);
 			}
 		}
 
@@ -108,8 +99,8 @@ namespace Tests
 				Application.DoEvents();
 
 				// With no window manager (xvfb-run) a form shows on the X server as its client area.
-				Assert.Equal(target.PointToScreen(Point.Empty), Call(selection, "getScreenPoint"));
-				Assert.Equal(target.ClientSize, ((Panel)Get(selection, "panel")).ClientRectangle.Size);
+				Assert.Equal(target.PointToScreen(Point.Empty), call(selection, "getScreenPoint"));
+				Assert.Equal(target.ClientSize, ((Panel)field(selection, "panel")).ClientRectangle.Size);
 			}
 		}
 	}

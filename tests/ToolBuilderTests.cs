@@ -10,31 +10,12 @@ using Hotkeys.Tools.Builder;
 using HotKeysLib;
 using Scintilla;
 using Xunit;
+using static Tests.Members;
 
 namespace Tests
 {
 	public class ToolBuilderTests
 	{
-		static object field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
-		static void call(object owner, string method, params object[] arguments)
-		{
-			owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, arguments);
-		}
-
-		/// <summary>
-		/// Runs the message loop until the condition holds or ten seconds have passed.
-		/// </summary>
-		static bool waitFor(Func<bool> condition)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(10); !condition() && DateTime.Now < end; Thread.Sleep(50))
-				Application.DoEvents();
-			return condition();
-		}
-
 		static void wait(int milliseconds)
 		{
 			for (DateTime end = DateTime.Now.AddMilliseconds(milliseconds); DateTime.Now < end; Thread.Sleep(20))

@@ -13,6 +13,7 @@ using Hotkeys.Tools.Builder.UI.Forms;
 using HotKeysLib;
 using Scintilla;
 using Xunit;
+using static Tests.Members;
 
 namespace Tests
 {
@@ -49,16 +50,6 @@ public class EchoTool : HotKeysLib.ITool
 			close();
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
 			Console.SetOut(console);
-		}
-
-		static object field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, all).GetValue(owner);
-		}
-
-		static object call(object owner, string method, params object[] arguments)
-		{
-			return typeof(ToolBuilderForm).GetMethod(method, all).Invoke(owner, arguments);
 		}
 
 		/// <summary>
@@ -100,7 +91,7 @@ public class EchoTool : HotKeysLib.ITool
 		static string newTool(string code, params string[] actions)
 		{
 			string path = Path.Combine(Programs.NewFolder(), "MyTool");
-			call(null, "createTool", "MyTool", path);
+			typeof(ToolBuilderForm).GetMethod("createTool", all).Invoke(null, new object[] { "MyTool", path });
 			string file = Path.Combine(path, "description.xml");
 			ToolDescription description = (ToolDescription)LaxSerialization.LaxDeserialize(file);
 			description.ActionDescriptions = actions.Select(action => new ActionDescription { Name = action.Split('=')[0], ID = action.Split('=')[1] }).ToArray();
@@ -191,8 +182,7 @@ public class EchoTool : HotKeysLib.ITool
 			FolderView view = (FolderView)field(form, "folderView");
 			TreeView tree = (TreeView)field(view, "treeView");
 			Func<TreeNode> node = () => (TreeNode)typeof(FolderView).GetMethod("getNodeWithPath", all).Invoke(view, new object[] { path, tree.Nodes });
-			for (DateTime end = DateTime.Now.AddSeconds(10); node() == null && DateTime.Now < end; Thread.Sleep(50))
-				Application.DoEvents();
+			waitFor(() => node() != null);
 			tree.SelectedNode = node();
 		}
 
