@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Screenshots;
@@ -81,6 +82,39 @@ namespace Tests
 				call(form, "optionsContextMenu_Popup", form, EventArgs.Empty);
 				Assert.Equal(3, ((MenuItem)field(form, "saveAndOpenWithMenuItem")).MenuItems.Count);
 			}
+		}
+
+		[Fact]
+		public void SaveAndOpenWithPaintSavesThePictureAndStartsPaintWithIt()
+		{
+			UseNewSettingsFile();
+			string folder = Programs.NewFolder(), working = Environment.CurrentDirectory;
+			SaveSettings.GetSaveSettings().Path = folder;
+			// Paint is looked up in the system folder, which Mono gives as "": the working folder.
+			string paint = Path.Combine(Programs.NewFolder(), "MSPaint.exe"), arguments = paint + ".txt";
+			File.WriteAllText(paint, "#!/bin/sh\necho \"$@\" > \"$0.txt\"\n");
+			Programs.Run("chmod", "+x \"" + paint + "\"");
+			// Closes the "could not be found" message, if Paint is not started, so that the test fails.
+			using (Timer closer = new Timer { Interval = 500 })
+			{
+				closer.Tick += delegate { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) box.Close(); };
+				closer.Start();
+				Environment.CurrentDirectory = Path.GetDirectoryName(paint);
+				try
+				{
+					using (SaveForm form = ShowSaveForm(40, 20))
+						call(form, "openWithPaintMenuItem_Click", form, EventArgs.Empty);
+				}
+				finally
+				{
+					Environment.CurrentDirectory = working;
+				}
+			}
+
+			string saved = Path.Combine(folder, "Screenshot1.png");
+			Assert.True(waitFor(() => File.Exists(arguments) && File.ReadAllText(arguments).EndsWith("\n")));
+			Assert.Equal(saved + "\n", File.ReadAllText(arguments));
+			Assert.True(File.Exists(saved));
 		}
 
 		[Fact]
