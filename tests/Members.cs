@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -30,6 +31,28 @@ namespace Tests
 			for (DateTime end = DateTime.Now.AddSeconds(10); !condition() && DateTime.Now < end; Thread.Sleep(50))
 				Application.DoEvents();
 			return condition();
+		}
+
+		/// <summary>
+		/// Answers the next modal dialog (a form of the program or a message box) as it shows, watching
+		/// for it with the timer.
+		/// </summary>
+		public static void whenShown(System.Windows.Forms.Timer dialogTimer, Action<Form> answer)
+		{
+			EventHandler tick = null;
+			tick = delegate
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+				if (dialog != null)
+				{
+					dialogTimer.Stop();
+					dialogTimer.Tick -= tick;
+					answer(dialog);
+				}
+			};
+			dialogTimer.Interval = 100;
+			dialogTimer.Tick += tick;
+			dialogTimer.Start();
 		}
 	}
 }

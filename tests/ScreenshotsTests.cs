@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Screenshots;
@@ -95,10 +94,9 @@ namespace Tests
 			File.WriteAllText(paint, "#!/bin/sh\necho \"$@\" > \"$0.txt\"\n");
 			Programs.Run("chmod", "+x \"" + paint + "\"");
 			// Closes the "could not be found" message, if Paint is not started, so that the test fails.
-			using (Timer closer = new Timer { Interval = 500 })
+			using (Timer closer = new Timer())
 			{
-				closer.Tick += delegate { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) box.Close(); };
-				closer.Start();
+				whenShown(closer, box => box.Close());
 				Environment.CurrentDirectory = Path.GetDirectoryName(paint);
 				try
 				{

@@ -107,25 +107,9 @@ public class EchoTool : HotKeysLib.ITool
 			call(form, "setCurrentTool", tool);
 		}
 
-		/// <summary>
-		/// Answers the next modal dialog (a form of the program or a message box) as it shows.
-		/// </summary>
 		void whenShown(Action<Form> answer)
 		{
-			EventHandler tick = null;
-			tick = delegate
-			{
-				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-				if (dialog != null)
-				{
-					dialogTimer.Stop();
-					dialogTimer.Tick -= tick;
-					answer(dialog);
-				}
-			};
-			dialogTimer.Interval = 100;
-			dialogTimer.Tick += tick;
-			dialogTimer.Start();
+			Members.whenShown(dialogTimer, answer);
 		}
 
 		static string messageBoxText(Form box)
