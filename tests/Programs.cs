@@ -17,7 +17,7 @@ namespace Tests
 
 		/// <summary>
 		/// Runs the program (mono for a .exe of the output folder) to its end and gives its
-		/// standard output.
+		/// standard output; a program that fails throws.
 		/// </summary>
 		public static string Run(string program, string arguments, IDictionary<string, string> environment = null)
 		{
@@ -34,6 +34,8 @@ namespace Tests
 			{
 				string output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit();
+				if (process.ExitCode != 0)
+					throw new InvalidOperationException(program + " exited with " + process.ExitCode);
 				return output;
 			}
 		}

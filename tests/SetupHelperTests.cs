@@ -25,7 +25,7 @@ namespace Tests
 		{
 			string registry = Programs.NewFolder();
 			var environment = new Dictionary<string, string> { { "MONO_REGISTRY_PATH", registry } };
-			string application = Path.Combine(Programs.NewFolder(), "Altator");
+			string application = Path.Combine(Programs.NewFolder(), "Hot keys");
 
 			Programs.Run("SetupHelper.exe", "CreateFileAssociations \"" + application + "\"", environment);
 
@@ -38,14 +38,20 @@ namespace Tests
 			{
 				Assert.Contains(type[1], valuesOf(registry, type[0]));
 				Assert.Contains(Path.Combine(application, "Icons", type[3]) + ",0", valuesOf(registry, type[1] + "\\DefaultIcon"));
-				Assert.Contains(hotkeys + " OpenFile filename=&quot;%1&quot;", valuesOf(registry, type[1] + "\\Shell\\Open\\Command"));
-				Assert.Contains(hotkeys + " InstallFile filename=&quot;%1&quot;", valuesOf(registry, type[1] + "\\Shell\\Install\\Command"));
-				Assert.Contains(Path.Combine(application, type[2]), valuesOf(registry, type[1] + "\\Shell\\Edit\\Command"));
+				// Quoted, so that the shell keeps a program path with spaces in one piece.
+				Assert.Contains("&quot;" + hotkeys + "&quot; OpenFile filename=&quot;%1&quot;", valuesOf(registry, type[1] + "\\Shell\\Open\\Command"));
+				Assert.Contains("&quot;" + hotkeys + "&quot; InstallFile filename=&quot;%1&quot;", valuesOf(registry, type[1] + "\\Shell\\Install\\Command"));
+				Assert.Contains("&quot;" + Path.Combine(application, type[2]) + "&quot; &quot;%1&quot;", valuesOf(registry, type[1] + "\\Shell\\Edit\\Command"));
 			}
 
 			Programs.Run("SetupHelper.exe", "RemoveFileAssociations", environment);
 
 			Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(registry, "ClassesRoot")));
+
+			// A registry that cannot be written: the failure reaches the installer.
+			environment["MONO_REGISTRY_PATH"] = Path.Combine(registry, "a file");
+			File.WriteAllText(environment["MONO_REGISTRY_PATH"], "");
+			Assert.Throws<InvalidOperationException>(() => Programs.Run("SetupHelper.exe", "CreateFileAssociations \"" + application + "\"", environment));
 		}
 
 		[Fact]

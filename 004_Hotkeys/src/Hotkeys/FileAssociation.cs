@@ -54,13 +54,13 @@ namespace Hotkeys
 			string iconsDirectory = Path.Combine(applicationPath, "Icons");
 
 			// The shell replaces %1 with the selected file's path. The quotes keep a path that
-			// contains spaces together as one argument.
-			string OpenCommand = hotkeysFileName + " OpenFile filename=\"%1\"";
-			string InstallCommand = hotkeysFileName + " InstallFile filename=\"%1\"";
-			string SetAsCurrentFileCommand = hotkeysFileName + " SetAsCurrentFile filename=\"%1\"";			
+			// contains spaces together as one argument, the program's path as well.
+			string OpenCommand = "\"" + hotkeysFileName + "\" OpenFile filename=\"%1\"";
+			string InstallCommand = "\"" + hotkeysFileName + "\" InstallFile filename=\"%1\"";
+			string SetAsCurrentFileCommand = "\"" + hotkeysFileName + "\" SetAsCurrentFile filename=\"%1\"";			
 
-			string designerPath = Path.Combine(applicationPath, "hotkeysdesigner.exe");
-			string builderPath = Path.Combine(applicationPath, "hotkeysbuilder.exe");
+			string designerPath = "\"" + Path.Combine(applicationPath, "hotkeysdesigner.exe") + "\" \"%1\"";
+			string builderPath = "\"" + Path.Combine(applicationPath, "hotkeysbuilder.exe") + "\" \"%1\"";
 
 			// IconIndex stays at 0, so the first icon in each .ico file is used.
 			FileAssociation fileAssociation = new FileAssociation();
@@ -289,15 +289,15 @@ namespace Hotkeys
 					// Each caption becomes a verb under Shell and is shown as its context-menu
 					// text. The command line goes in the default value of that verb's Command
 					// subkey.
-					newKey = Registry.ClassesRoot.CreateSubKey(ProperName + "\\Shell\\" + (string)fileType.Commands.Captions[index]);
-					newKey = newKey.CreateSubKey("Command");
+					using (RegistryKey verbKey = Registry.ClassesRoot.CreateSubKey(ProperName + "\\Shell\\" + (string)fileType.Commands.Captions[index]))
+						newKey = verbKey.CreateSubKey("Command");
 					newKey.SetValue("", fileType.Commands.Commands[index]);
 					newKey.Close();
 				}
 			}
 			catch (Exception ex)
 			{
-				new SecurityException("Unable to create file association.", ex);
+				throw new SecurityException("Unable to create file association.", ex);
 			}
 		}
 
