@@ -161,6 +161,10 @@ namespace Tests
 			ScriptEditor afterChange = new ScriptEditor();
 			afterChange.Filename = file;
 			Assert.Equal(0, textBox(afterChange).CurrentPos);
+
+			// A file that is not there yet starts empty.
+			afterChange.Filename = file + ".new.cs";
+			Assert.Equal("", textBox(afterChange).Text);
 		}
 
 		static string[] names(TreeNodeCollection nodes)
@@ -214,6 +218,39 @@ namespace Tests
 				Assert.True(!File.Exists(Path.Combine(folder, "d.txt")) && File.Exists(Path.Combine(sub, "d.txt")));
 				Assert.True(waitFor(() => names(top).OrderBy(name => name).SequenceEqual(new[] { "a.txt", "sub" }) &&
 					names(node(tree.Nodes, sub).Nodes).Length == 2));
+
+				// A folder pasted into itself is refused, not copied into its own copy without end.
+				view.SelectedPath = Path.Combine(sub, "a.txt");
+				call(view, "copyMenuItem_Click", null, EventArgs.Empty);
+				tree.SelectedNode = node(tree.Nodes, sub);
+				call(view, "copyMenuItem_Click", null, EventArgs.Empty);
+				view.SelectedPath = Path.Combine(sub, "a.txt");
+				string shown = null;
+				using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+				{
+					whenShown(timer, box => { shown = box.Text; box.DialogResult = DialogResult.OK; });
+					call(view, "pasteMenuItem_Click", null, EventArgs.Empty);
+				}
+				Assert.Equal("Paste failure", shown);
+				Assert.False(Directory.Exists(Path.Combine(sub, "sub")));
+
+				// A name edited in the tree renames the file.
+				TreeNode a = node(tree.Nodes, Path.Combine(sub, "a.txt"));
+				a.BeginEdit();
+				tree.Controls.OfType<TextBox>().Single().Text = "e.txt";
+				a.EndEdit(false);
+				Assert.True(File.Exists(Path.Combine(sub, "e.txt")) && !File.Exists(Path.Combine(sub, "a.txt")));
+
+				// After a folder's rename its items are found under the new path.
+				string renamed = Path.Combine(folder, "renamed");
+				Directory.Move(sub, renamed);
+				Assert.True(waitFor(() => names(top).Contains("renamed")));
+				File.Delete(Path.Combine(renamed, "e.txt"));
+				// An item renamed and deleted at once: the watcher's events come after both.
+				File.Delete(Path.Combine(renamed, "d.txt"));
+				call(view, "fileSystemWatcher_Renamed", null, new RenamedEventArgs(WatcherChangeTypes.Renamed, renamed, "f.txt", "d.txt"));
+				call(view, "fileSystemWatcher_Deleted", null, new FileSystemEventArgs(WatcherChangeTypes.Deleted, renamed, "f.txt"));
+				Assert.True(waitFor(() => node(tree.Nodes, renamed).Nodes.Count == 0));
 			}
 		}
 
@@ -270,10 +307,12 @@ namespace Tests
 				ConsoleView view = new ConsoleView();
 				TextBox output = (TextBox)field(view, "outputTextBox");
 				Console.Write("a");
+				Console.Write((object)null);
 				Console.WriteLine("b {0}", 1);
-				Assert.Equal("ab 1" + Environment.NewLine, output.Text);
+				Console.WriteLine((string)null);
+				Assert.Equal("ab 1" + Environment.NewLine + Environment.NewLine, output.Text);
 
-				for (int i = 2; i <= 100; i++)
+				for (int i = 3; i <= 100; i++)
 					Console.WriteLine(i);
 				// Past 100 lines the view is cut back to its last 80.
 				Assert.Equal("22", output.Lines[0]);

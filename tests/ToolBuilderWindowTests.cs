@@ -191,6 +191,8 @@ public class EchoTool : HotKeysLib.ITool
 
 			start();
 			Assert.Equal("MyTool - altator hotkeys tool builder", form.Text);
+			// No editor is open yet, so the Select All shortcut finds its command disabled.
+			Assert.False((bool)typeof(Form).GetMethod("ProcessCmdKey", all).Invoke(form, new object[] { new Message(), Keys.Control | Keys.A }));
 			Assert.Equal(new Rectangle(40, 30, 700, 500), form.Bounds);
 			Assert.Equal(200, ((Control)field(form, "leftPanel")).Width);
 			Assert.Equal(150, ((Control)field(form, "filesTabControl")).Height);
@@ -236,7 +238,18 @@ public class EchoTool : HotKeysLib.ITool
 		{
 			string first = newTool(echoTool, "Echo=EchoAction"), second = newTool(echoTool, "Echo=EchoAction");
 			open(first);
+			// Back to the script editor after the object editor: the editor that the next tool
+			// shows its script in is a live one.
+			foreach (string file in new[] { "ToolInterface.cs", "description.xml", "ToolInterface.cs" })
+				select(Path.Combine(first, file));
 			call(form, "setCurrentTool", second);
+			select(Path.Combine(second, "ToolInterface.cs"));
+			Assert.False(((Control)field(form, "currentEditor")).IsDisposed);
+			// A folder that holds no tool is not opened, and the tool stays.
+			string shown = null;
+			whenShown(box => { shown = messageBoxText(box); box.DialogResult = DialogResult.OK; });
+			call(form, "setCurrentTool", Programs.NewFolder());
+			Assert.EndsWith(" holds no tool.", shown);
 
 			Assert.True(File.Exists(Path.Combine(second, "tool.dll")));
 			Assert.Equal(second, ((FolderView)field(form, "folderView")).Path);

@@ -13,6 +13,7 @@ namespace Hotkeys.Tools.Builder
 	{
         private System.Windows.Forms.TextBox outputTextBox;
         private System.ComponentModel.Container components = null;
+        private System.IO.TextWriter previousConsoleOut = Console.Out;
 
         public ConsoleView()
 		{
@@ -25,7 +26,7 @@ namespace Hotkeys.Tools.Builder
             writer.OnConsoleWrite += new ConsoleWriteEvent(writer_OnConsoleWrite);
             writer.OnConsoleWriteLine += new ConsoleWriteLineEvent(writer_OnConsoleWriteLine);
             // Replaces the process-wide Console.Out, so the most recently created view receives
-            // all later console output.
+            // all later console output until it is disposed.
             Console.SetOut(writer);
         }
 
@@ -35,6 +36,8 @@ namespace Hotkeys.Tools.Builder
 			{
 				if(components != null)
 					components.Dispose();
+				// The console goes back to the writer it had before this view took it.
+				Console.SetOut(previousConsoleOut);
 			}
 			base.Dispose(disposing);
 		}

@@ -54,7 +54,7 @@ namespace Hotkeys.Tools.Builder
 			OnConsoleWrite(value.ToString());
 		}
 		public override void Write(object value) {
-			OnConsoleWrite(value.ToString());
+			OnConsoleWrite(Convert.ToString(value));
 		}
 		public override void Write(string format, object arg0) {
 			OnConsoleWrite(String.Format(format, arg0));
@@ -73,7 +73,7 @@ namespace Hotkeys.Tools.Builder
 			OnConsoleWrite(String.Format(format, arg));
 		}
 		public override void Write(string value) {
-			OnConsoleWrite(value.ToString());
+			OnConsoleWrite(value ?? "");
 		}
 		public override void Write(uint value) {
 			OnConsoleWrite(value.ToString());
@@ -116,7 +116,7 @@ namespace Hotkeys.Tools.Builder
 			OnConsoleWriteLine(value.ToString());
 		}
 		public override void WriteLine(object value) {
-			OnConsoleWriteLine(value.ToString());
+			OnConsoleWriteLine(Convert.ToString(value));
 		}
 		public override void WriteLine(string format, object arg0) {
 			OnConsoleWriteLine(String.Format(format, arg0));
@@ -131,7 +131,7 @@ namespace Hotkeys.Tools.Builder
 			OnConsoleWriteLine(String.Format(format, arg));
 		}
 		public override void WriteLine(string value) {
-			OnConsoleWriteLine(value.ToString());
+			OnConsoleWriteLine(value ?? "");
 		}
 		public override void WriteLine(uint value) {
 			OnConsoleWriteLine(value.ToString());

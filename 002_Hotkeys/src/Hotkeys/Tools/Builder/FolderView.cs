@@ -174,7 +174,8 @@ namespace Hotkeys.Tools.Builder
 
 			// A folder being written to can make listing throw IOException. The loop retries up to
 			// 20 times, 100 ms apart, so it blocks the UI thread for about 2 s at most. If every
-			// retry fails, the arrays stay null.
+			// retry fails, or the folder may not be read, the arrays stay null and its items are
+			// not shown.
 			int numberofretries = 20;
 			int retrydelay = 100;
 			for(int i = 0; i < numberofretries; i++)
@@ -193,10 +194,14 @@ namespace Hotkeys.Tools.Builder
 					System.Threading.Thread.Sleep(retrydelay);
 					continue;
 				}
+				catch(System.UnauthorizedAccessException)
+				{
+					break;
+				}
 			}
 			
 			// Checked again because the folder may have been deleted during the retries.
-			if(System.IO.Directory.Exists(path))
+			if(System.IO.Directory.Exists(path) && files != null)
 			{
 				foreach(String dirPath in directories)
 				{
@@ -343,6 +348,12 @@ namespace Hotkeys.Tools.Builder
 				int imageIndex = this.getImageIndexForFileName(newPath);
 				nodeToRename.ImageIndex = imageIndex;
 				nodeToRename.SelectedImageIndex = imageIndex;
+				// A folder's items are listed again, so that their nodes carry the new paths.
+				if(System.IO.Directory.Exists(newPath))
+				{
+					nodeToRename.Nodes.Clear();
+					addPathToTreeNode(newPath, nodeToRename, true);
+				}
 			}
 		}
 
@@ -405,9 +416,10 @@ namespace Hotkeys.Tools.Builder
 
 		private void fileSystemWatcher_Renamed(object sender, System.IO.RenamedEventArgs e)
 		{
-			// GetAttributes throws if the renamed item is already gone again. Nothing here catches
-			// that.
+			// An item that is already gone again has no attributes to read; its node is still
+			// renamed, so that the Deleted event that follows finds it.
 			if(ignoreEventsForFiles.Contains(e.FullPath) ||
+				(System.IO.File.Exists(e.FullPath) || System.IO.Directory.Exists(e.FullPath)) &&
 				(System.IO.File.GetAttributes(e.FullPath) & System.IO.FileAttributes.Hidden) == System.IO.FileAttributes.Hidden)
 				return;
             
@@ -423,6 +435,36 @@ namespace Hotkeys.Tools.Builder
 		{
             if(SelectedPathChangedEvent != null)
 				this.SelectedPathChangedEvent(this, new FolderViewEventArgs(SelectedPath));
+		}
+
+		/// <summary>
+		/// An edited name renames the item on disk; the watcher's Renamed event then gives the node
+		/// its new path. The root, the shown folder itself, keeps its name.
+		/// </summary>
+		private void treeView_AfterLabelEdit(object sender, System.Windows.Forms.NodeLabelEditEventArgs e)
+		{
+			if(e.Label == null)
+				return;
+			String oldPath = (String)e.Node.Tag;
+			String newPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(oldPath), e.Label);
+			try
+			{
+				if(e.Node.Parent == null)
+					e.CancelEdit = true;
+				else if(System.IO.Directory.Exists(oldPath))
+					System.IO.Directory.Move(oldPath, newPath);
+				else
+					System.IO.File.Move(oldPath, newPath);
+			}
+			catch(Exception ex)
+			{
+				e.CancelEdit = true;
+				System.Windows.Forms.MessageBox.Show(this, 
+					"Failed to rename item because: " + ex.Message, 
+					"Failed to rename item",
+					System.Windows.Forms.MessageBoxButtons.OK,
+					System.Windows.Forms.MessageBoxIcon.Asterisk);
+			}
 		}
 
 		/// <summary>
@@ -448,6 +490,7 @@ namespace Hotkeys.Tools.Builder
 				{
 					components.Dispose();
 				}
+				fileSystemWatcher.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -489,6 +532,7 @@ namespace Hotkeys.Tools.Builder
 			this.treeView.Size = new System.Drawing.Size(416, 440);
 			this.treeView.TabIndex = 0;
 			this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+			this.treeView.AfterLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView_AfterLabelEdit);
 			this.treeView.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeExpand);
 			// 
 			// contextMenu
@@ -634,6 +678,9 @@ namespace Hotkeys.Tools.Builder
 					}
 					else if(System.IO.Directory.Exists(filePath))
 					{
+						// A folder is not pasted into itself: its copy would be copied again without end.
+						if((destinationFilePath + System.IO.Path.DirectorySeparatorChar).ToLower().StartsWith((filePath + System.IO.Path.DirectorySeparatorChar).ToLower()))
+							throw new Exception("the destination folder is inside the source folder.");
 						if(filePath == this.clipboardFile && 
 							this.clipboardMode == ClipboardMode.Cut)
 						{

@@ -61,6 +61,7 @@ namespace Hotkeys.Tools.Builder {
 				}
 				catch{}
 			}
+			this.PropertyGrid = null;
 			base.Dispose( disposing );
 			System.GC.Collect();
 
@@ -240,10 +241,16 @@ namespace Hotkeys.Tools.Builder {
 		public System.Windows.Forms.PropertyGrid PropertyGrid {
 			get {return propertyGrid;}
 			set {
+				// The handlers leave the grid this editor had, and null leaves it without one.
+				if(propertyGrid != null) {
+					propertyGrid.SelectedObjectsChanged -= new EventHandler(propertyGrid_SelectedObjectsChanged);
+					propertyGrid.PropertyValueChanged -= new PropertyValueChangedEventHandler(propertyGrid_PropertyValueChanged);
+				}
 				propertyGrid = value;
-				// The value must be non-null, because handlers are attached to it straight away.
-				propertyGrid.SelectedObjectsChanged += new EventHandler(propertyGrid_SelectedObjectsChanged);
-				propertyGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(propertyGrid_PropertyValueChanged);
+				if(propertyGrid != null) {
+					propertyGrid.SelectedObjectsChanged += new EventHandler(propertyGrid_SelectedObjectsChanged);
+					propertyGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(propertyGrid_PropertyValueChanged);
+				}
 			}
 		}
 

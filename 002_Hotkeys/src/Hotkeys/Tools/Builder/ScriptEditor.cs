@@ -83,12 +83,12 @@ namespace Hotkeys.Tools.Builder
 		{
 			get {return scriptFilename;}
 			// The editor is cleared first, so a missing file leaves it empty. A read failure is
-			// only logged to the console.
+			// logged to the console and leaves the editor without a file, so nothing is saved over it.
 			set
 			{
 				scriptFilename = value;
 
-				syntaxHighlightingTextBox.Clear();
+				syntaxHighlightingTextBox.Text = "";
 
 				if (File.Exists(scriptFilename))
 				{
@@ -109,6 +109,7 @@ namespace Hotkeys.Tools.Builder
 					catch(Exception e) 
 					{
 						Console.WriteLine("The script editor failed to open the request file because: " + e.Message);
+						scriptFilename = "";
 					}
 					finally 
 					{

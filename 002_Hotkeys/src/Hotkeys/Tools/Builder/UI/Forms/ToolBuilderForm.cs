@@ -170,6 +170,9 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			// toolBar_ButtonDropDown replaces it with the tool's actions.
 			foreach(ToolBarButton button in new ToolBarButton[]{configureToolBarButton, initializeToolBarButton, invokeToolBarButton, closeToolBarButton})
 				button.DropDownMenu = new ContextMenu();
+			// Mono runs a menu shortcut without opening its menu first, so the edit commands are
+			// set here, and again when an editor is opened or closed: disabled with no editor.
+			editMenuItem_Popup(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -1104,15 +1107,22 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 		{
 			// The template is read from an embedded resource, and any existing file at path is
 			// overwritten.
-			StreamReader reader = 
-				new StreamReader(Assembly.GetAssembly(typeof(ToolBuilderForm)).GetManifestResourceStream("HotkeysToolBuilder.Template.ToolInterface.cs"));
-			StreamWriter writer = new StreamWriter(path, false);
-			writer.Write(reader.ReadToEnd());
-			writer.Close();
+			using(StreamReader reader = 
+				new StreamReader(Assembly.GetAssembly(typeof(ToolBuilderForm)).GetManifestResourceStream("HotkeysToolBuilder.Template.ToolInterface.cs")))
+			using(StreamWriter writer = new StreamWriter(path, false))
+				writer.Write(reader.ReadToEnd());
 		}
 
 		private void setCurrentTool(string path)
 		{
+			// A folder without a tool description is not opened, and the current tool stays.
+			Tool tool = Tool.OpenTool(path);
+			if(tool == null)
+			{
+				MessageBox.Show(this, path + " holds no tool.", "Open tool", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+
 			// Settings for the previous project are saved before the folder view switches to the
 			// new path.
 			if(folderView.Path != "")
@@ -1125,7 +1135,9 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 					currentEditor.Persist();
 				panel.Controls.Clear();
 				((Control)currentEditor).Dispose();
+				cachedControls.Remove(currentEditor.GetType());
 				currentEditor = null;				
+				editMenuItem_Popup(this, EventArgs.Empty);
 			}
 
 			this.propertyGrid.SelectedObject = null;
@@ -1146,9 +1158,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				GC.Collect();
 			}
 
-			// OpenTool is called again on the next line for the title.
-			Tool tool = Tool.OpenTool(path);
-		
+			// OpenTool is called again for the title.
 			this.Text = Tool.OpenTool(path).Description.Name + " - altator hotkeys tool builder";
 			folderView.Path = path;
 			loadProjectSettings(path);//Load last project settings
@@ -1359,6 +1369,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			// open, unless a reload is requested.
 			if(currentEditor.Filename != filename || reload)
 				currentEditor.Filename = filename;
+			editMenuItem_Popup(this, EventArgs.Empty);
 		}
 
 		private bool updateRemoteToolHost()
@@ -1572,7 +1583,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 						string method = trace.Substring(0, trace.IndexOf(" in tool://"));
 						string file = trace.Substring(trace.IndexOf("/script/") + 8);
 						string[] messages = file.Split(":".ToCharArray());
-						string filepath = "";
+						string filepath = Path.Combine(folderView.Path, messages[0]);
 						string lineno = messages[1].Replace("line ", "");
 					
 						ListViewItem itemStackTrace = new ListViewItem();
@@ -1962,6 +1973,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 					StreamReader reader =
 						new StreamReader(Assembly.GetAssembly(typeof(ToolBuilderForm)).GetManifestResourceStream("HotkeysToolBuilder.Template.Name.cs"));
 					string templateCode = reader.ReadToEnd();
+					reader.Close();
 					// Every "<Name>" placeholder in the template is replaced with the entered
 					// class name.
 					templateCode = templateCode.Replace("<Name>", inputDialog.Input);
@@ -2067,7 +2079,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 
 		/// <summary>
 		/// These handlers call currentEditor directly. editMenuItem_Popup disables them when no
-		/// editor is open.
+		/// editor is open; it also runs when the window is made and when an editor is opened or closed.
 		/// </summary>
 		private void undoMenuItem_Click(object sender, System.EventArgs e)
 		{
