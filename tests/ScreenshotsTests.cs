@@ -65,6 +65,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SaveWithTheConstrainSizeEmptySucceedsAndRemembersTheSettings()
+		{
+			string settingsFile = UseNewSettingsFile();
+			SaveSettings.GetSaveSettings().Path = Programs.NewFolder();
+
+			// Closes the "Failed to save image" message, if the save reports one, so that the test fails.
+			using (Timer closer = new Timer())
+			using (SaveForm form = ShowSaveForm(40, 20))
+			{
+				whenShown(closer, box => box.Close());
+				((CheckBox)field(form, "constrainCheckBox")).Checked = true;
+				((TextBox)field(form, "constrainTextBox")).Text = "";
+
+				call(form, "saveButton_Click", form, EventArgs.Empty);
+				Assert.False((bool)field(form, "cancelSave"));
+			}
+			Assert.True(File.Exists(settingsFile));
+		}
+
+		[Fact]
 		public void OnFirstUseTheDialogOffersThePicturesFolderAPngAndItsOptionsMenu()
 		{
 			UseNewSettingsFile();

@@ -567,7 +567,7 @@ namespace Screenshots
 			SaveSettings ss = SaveSettings.GetSaveSettings();
 			
 			ss.Constrain = this.constrainCheckBox.Checked;
-			ss.ConstrainSize = int.Parse(this.constrainTextBox.Text);
+			ss.ConstrainSize = int.TryParse(this.constrainTextBox.Text, out int size) ? size : 0;
 			ss.ConstrainType = this.constrainComboBox.Text;
 			ss.Path = this.folderTextBox.Text;
 			ss.Filetype = this.fileTypeComboBox.Text;
@@ -640,9 +640,9 @@ namespace Screenshots
 
 		private void SaveForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Honours the flag set by save, then resets it so the next close attempt is not
-			// blocked as well.
-			e.Cancel = this.cancelSave;
+			// Honours the flag set by save only when the Save button closes the form, as a refused
+			// save from a menu item leaves it set; then resets it so no later close is blocked.
+			e.Cancel = this.cancelSave && this.DialogResult == DialogResult.OK;
 			this.cancelSave = false;
 			GC.Collect();
 		}

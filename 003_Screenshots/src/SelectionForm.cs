@@ -665,6 +665,7 @@ namespace Screenshots
                                   new Point( this.panel.ClientRectangle.Location.X + this.panel.Location.X + 2,
                                              this.panel.ClientRectangle.Location.Y + this.panel.Location.Y + 2 ) ),
                 this.panel.ClientRectangle.Size), GraphicsUnit.Pixel );
+              g.Dispose();
             }
             else
             {
@@ -696,6 +697,8 @@ namespace Screenshots
               this.saveForm = new SaveForm();
               this.saveForm.Image = imageToSave;
               this.saveForm.ShowDialog(this);
+              this.saveForm.Dispose();
+              imageToSave.Dispose();
               this.saveForm = null;
 
 							// The hidden instance closes after one save.
@@ -859,6 +862,7 @@ namespace Screenshots
         {
           e.Graphics.DrawLine(gridPen, new Point(0, v), new Point(this.panel.ClientRectangle.Width, v) );
         }
+        gridPen.Dispose();
 			}
 		}
 
