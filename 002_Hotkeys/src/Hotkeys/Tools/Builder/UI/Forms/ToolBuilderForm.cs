@@ -1158,8 +1158,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				GC.Collect();
 			}
 
-			// OpenTool is called again for the title.
-			this.Text = Tool.OpenTool(path).Description.Name + " - altator hotkeys tool builder";
+			this.Text = tool.Description.Name + " - altator hotkeys tool builder";
 			folderView.Path = path;
 			loadProjectSettings(path);//Load last project settings
 			Settings.GetSettings().LastToolPath = path;
