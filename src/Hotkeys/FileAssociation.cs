@@ -37,14 +37,14 @@ namespace Hotkeys
 		{
 			// These extension and type-name pairs must match the ones CreateFileAssociations
 			// writes, because Remove deletes whatever keys these names select.
-			FileAssociation layoutFile = new FileAssociation(Globals.LanguageFileExtension, Globals.LanguageFileTypename);
+			FileAssociation languageFile = new FileAssociation(Globals.LanguageFileExtension, Globals.LanguageFileTypename);
 			FileAssociation styleFile = new FileAssociation(Globals.StyleFileExtension, Globals.StyleFileTypename);
-			FileAssociation languageFile	= new FileAssociation(Globals.LayoutFileExtension, Globals.LayoutFileTypename);
+			FileAssociation layoutFile	= new FileAssociation(Globals.LayoutFileExtension, Globals.LayoutFileTypename);
 			FileAssociation toolFile	= new FileAssociation(Globals.ToolFileExtension, Globals.ToolFileTypename);
 				
-			layoutFile.Remove();
-			styleFile.Remove();
 			languageFile.Remove();
+			styleFile.Remove();
+			layoutFile.Remove();
 			toolFile.Remove();
 		}
 
@@ -70,7 +70,7 @@ namespace Hotkeys
 			fileAssociation.Extension = "KeyboardLayout";
 			fileAssociation.ContentType = "application/keyboardlayout";
 			fileAssociation.FullName = "Hotkeys Keyboard Layout Definition File";
-			fileAssociation.ProperName	= "Hotkeys.KeyboardLayout File";
+			fileAssociation.ProperName	= Globals.LayoutFileTypename;
 			fileAssociation.IconPath = Path.Combine(iconsDirectory, "layout.ico");
 			fileAssociation.AddCommand("Open", OpenCommand);
 			fileAssociation.AddCommand("Install", InstallCommand);
@@ -85,7 +85,7 @@ namespace Hotkeys
 			fileAssociation.Extension = "KeyboardStyle";
 			fileAssociation.ContentType = "application/keyboardstyle";
 			fileAssociation.FullName = "Hotkeys Keyboard Style Definition File";
-			fileAssociation.ProperName	= "Hotkeys.KeyboardStyle File";
+			fileAssociation.ProperName	= Globals.StyleFileTypename;
 			fileAssociation.IconPath = Path.Combine(iconsDirectory, "style.ico");
 			fileAssociation.AddCommand("Open", OpenCommand);
 			fileAssociation.AddCommand("Install", InstallCommand);
@@ -99,7 +99,7 @@ namespace Hotkeys
 			fileAssociation.Extension = "KeyboardLanguage";
 			fileAssociation.ContentType = "application/keyboardlanguage";
 			fileAssociation.FullName = "Hotkeys Keyboard Language Definition File";
-			fileAssociation.ProperName	= "Hotkeys.KeyboardLanguage File";
+			fileAssociation.ProperName	= Globals.LanguageFileTypename;
 			fileAssociation.IconPath = Path.Combine(iconsDirectory, "language.ico");
 			fileAssociation.AddCommand("Open", OpenCommand);
 			fileAssociation.AddCommand("Install", InstallCommand);
@@ -289,7 +289,7 @@ namespace Hotkeys
 					// Each caption becomes a verb under Shell and is shown as its context-menu
 					// text. The command line goes in the default value of that verb's Command
 					// subkey.
-					using (RegistryKey verbKey = Registry.ClassesRoot.CreateSubKey(ProperName + "\\Shell\\" + (string)fileType.Commands.Captions[index]))
+					using (RegistryKey verbKey = Registry.ClassesRoot.CreateSubKey(ProperName + "\\Shell\\" + fileType.Commands.Captions[index]))
 						newKey = verbKey.CreateSubKey("Command");
 					newKey.SetValue("", fileType.Commands.Commands[index]);
 					newKey.Close();
