@@ -70,14 +70,14 @@ namespace Hotkeys.Tools.Builder
             if (settings == null)
             {
                 String path = System.IO.Path.Combine(toolpath, "Settings.xml");
-                Object HotKeyslib = HotKeysLib.LaxSerialization.LaxDeserialize(path);
-                if (HotKeyslib != null)
+                Object stored = HotKeysLib.LaxSerialization.LaxDeserialize(path);
+                if (stored != null)
                 {
                     // An exact type match is required, so a subclass or any other type found in
                     // the file is ignored and defaults are used instead.
-                    if (HotKeyslib.GetType() == typeof(ProjectSettings))
+                    if (stored.GetType() == typeof(ProjectSettings))
                     {
-                        settings = (ProjectSettings)HotKeyslib;
+                        settings = (ProjectSettings)stored;
                     }
                 }
             }

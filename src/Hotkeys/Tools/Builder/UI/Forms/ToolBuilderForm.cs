@@ -1170,10 +1170,10 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 		private CompilerResults compileTool()
 		{
 			//'Create an instance of CSharpCodeProvider
-			CSharpCodeProvider objCSharpCodePrivoder = new CSharpCodeProvider(); 
+			CSharpCodeProvider codeProvider = new CSharpCodeProvider(); 
 
 			//'Get an ICodeCompiler
-			ICodeCompiler objICodeCompiler = objCSharpCodePrivoder.CreateCompiler();
+			ICodeCompiler compiler = codeProvider.CreateCompiler();
 
 			// allocate the controlling variables for the compile
 			string[] referencedAssemblies = this.getReferencedAssemblies();
@@ -1191,8 +1191,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			string[] code = this.getToolSources();
 			// Sources are passed as text, not file paths, so compiler errors cannot refer to the
 			// original file names.
-			CompilerResults compilerResult = objICodeCompiler.CompileAssemblyFromSourceBatch(cp, code);
-			return compilerResult;
+			return compiler.CompileAssemblyFromSourceBatch(cp, code);
 		}
 
 		private string[] getReferencedAssemblies()
@@ -1400,16 +1399,16 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				changeSinceLastCompile = false;
 				this.updateTaskList(compilerResults);
 			}
-			catch(Exception e2)
+			catch(Exception e)
 			{
 				// The exception is shown in the task list in place of compiler errors, and false
 				// reports the failure to callers.
 				tasksListView.Items.Clear();
 				ListViewItem item = new ListViewItem();
-				item.SubItems.Add(e2.Message);
-				item.SubItems.Add(e2.Source);
+				item.SubItems.Add(e.Message);
+				item.SubItems.Add(e.Source);
 				// An exception that crossed from the tool's domain can have no TargetSite.
-				item.SubItems.Add(e2.TargetSite == null ? "" : e2.TargetSite.Name);
+				item.SubItems.Add(e.TargetSite == null ? "" : e.TargetSite.Name);
 				item.ImageIndex = 12;
 				tasksListView.Items.Add(item);
 				tabControl.SelectedTab = this.tasksTabPage;
@@ -1443,15 +1442,15 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 			{
 				foreach(EditorVerb verb in currentEditor.CustomVerbs)
 				{
-					ToolBarButton butt = new ToolBarButton();
-					butt.Tag = verb;
+					ToolBarButton button = new ToolBarButton();
+					button.Tag = verb;
 					// Each verb button shows the verb's description as its tooltip and is tagged
 					// with the verb for toolBar_ButtonClick.
-					butt.ToolTipText = verb.Description;
-					butt.ImageIndex = getCustomVerbImageIndex(verb);
+					button.ToolTipText = verb.Description;
+					button.ImageIndex = getCustomVerbImageIndex(verb);
 
-					toolBar.Buttons.Add(butt);
-					editorButtonsHashtable.Add(butt, verb);
+					toolBar.Buttons.Add(button);
+					editorButtonsHashtable.Add(button, verb);
 				}
 			}
 
@@ -1462,8 +1461,8 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 		{
 			// Only toolbar buttons recorded for the editor are removed. The fixed buttons stay.
 			if(editorButtonsHashtable != null)
-				foreach(ToolBarButton butt in editorButtonsHashtable.Keys)
-					toolBar.Buttons.Remove(butt);
+				foreach(ToolBarButton button in editorButtonsHashtable.Keys)
+					toolBar.Buttons.Remove(button);
 			// The table is replaced with a new one rather than cleared after its buttons have been
 			// removed from the toolbar.
 			editorButtonsHashtable = new Hashtable();
@@ -1859,8 +1858,7 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				// have no tag and are skipped.
 				if(tag != null && tag.GetType() == typeof(CompilerError))
 				{
-					CompilerError error = 
-						(CompilerError)tasksListView.SelectedItems[0].Tag;
+					CompilerError error = (CompilerError)tag;
 					this.propertyGrid.SelectedObject = error;
 					// The error's file opens only when no editor is open. Otherwise the selection
 					// goes to whatever file the current editor shows.
@@ -1938,11 +1936,11 @@ namespace Hotkeys.Tools.Builder.UI.Forms
 				string filename = Path.Combine(folderView.CurrentFolder, dialog.ObjectName + ".xml");
 				if(File.Exists(filename) == true)
 				{
-					SaveFileDialog dialog2 = new SaveFileDialog();
-					dialog2.FileName = filename;
-					if(dialog2.ShowDialog(this) == DialogResult.OK)
+					SaveFileDialog saveDialog = new SaveFileDialog();
+					saveDialog.FileName = filename;
+					if(saveDialog.ShowDialog(this) == DialogResult.OK)
 					{
-						filename = dialog2.FileName;
+						filename = saveDialog.FileName;
 					}
 					else
 					{
