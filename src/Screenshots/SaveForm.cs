@@ -454,14 +454,14 @@ namespace Screenshots
 					// ratio: a 1920x1080 image at width 960 gives height 540.
 					if(newWidth > image.Width) 
 						newWidth = image.Width;
-					newHeight = (int) (image.Height * ((double) newWidth / (double) image.Width));
+					newHeight = (int) (image.Height * ((double) newWidth / image.Width));
 				}
 				else
 				{
 					newHeight = int.Parse(constrainTextBox.Text);
 					if(newHeight > image.Height)
 						newHeight = image.Height;
-					newWidth = (int) (image.Width * ((double) newHeight / (double) image.Height));
+					newWidth = (int) (image.Width * ((double) newHeight / image.Height));
 				}
 
 				Bitmap newImage = new Bitmap(newWidth, newHeight); 

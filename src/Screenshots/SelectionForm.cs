@@ -628,8 +628,7 @@ namespace Screenshots
 			{
 				//For synchronisation and fetch it from the clipboard.
 				Application.DoEvents();
-				IDataObject iData= new DataObject();
-				iData= Clipboard.GetDataObject();
+				IDataObject iData= Clipboard.GetDataObject();
 				System.Console.WriteLine("Stuff arives at the clipboard. My request {0}", this.myRequest);
 
 				foreach( string availableFormat in iData.GetFormats() )
@@ -680,8 +679,7 @@ namespace Screenshots
 								// Each format is copied into a new object, and copy=true keeps the
 								// data on the clipboard after the program exits.
 								IDataObject cbData = new DataObject();
-								string[] dataFormats = previousClipboardContent.GetFormats();
-								foreach( string format in dataFormats )
+								foreach( string format in previousClipboardContent.GetFormats() )
 								{
 									cbData.SetData(format, previousClipboardContent.GetData(format));
 								}
