@@ -599,10 +599,10 @@ namespace Screenshots
 				if(i > 5) 
 					i = 5;
 
-				string[] newSE = new string[i];
+				string[] selectedEditors = new string[i];
 
-				al.CopyTo(0, newSE, 0, i);
-				ss.SelectedEditors = newSE;
+				al.CopyTo(0, selectedEditors, 0, i);
+				ss.SelectedEditors = selectedEditors;
 			}
 
 			ss.Save();
